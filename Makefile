@@ -1,17 +1,16 @@
 DIR = src/Memorix
 export LD_LIBRARY_PATH := $(CURDIR)/stubs
 
-stubs: stubs/libmpaci.so stubs/libuser32.so
+build: stubs/libmpaci.so stubs/libuser32.so
+	dotnet build $(DIR)/Memorix.Example
 
 stubs/lib%.so: stubs/%.c
 	gcc -shared -fPIC -o $@ $< -lX11 -lpthread
 
-test: stubs
-	dotnet build $(DIR)/Memorix.Example
+test: build
 	xvfb-run -a dotnet test $(DIR)/Memorix.Tests
 
-example: stubs
-	dotnet build $(DIR)/Memorix.Example
+example: build
 	mono $(DIR)/Memorix.Example/bin/Debug/net48/Memorix.Example.exe
 
-.PHONY: stubs test example
+.PHONY: build test example
