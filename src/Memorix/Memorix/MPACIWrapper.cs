@@ -131,24 +131,20 @@ namespace Memorix {
                     PostMessage(_controlList[param1].Hwnd, WM_LBUTTONUP, 0, 0);
                     break;
                 }
-                case 2:
+                case MPACI_MSG_QUIT:
                 {
-                    // MPACI_MSG_QUIT;
                     break;
                 }
-                case 3:
+                case MPACI_MSG_GAZE_ENTER:
                 {
-                    // MPACI_MSG_GAZE_ENTER;
                     break;
                 }
-                case 4:
+                case MPACI_MSG_GAZE_LEAVE:
                 {
-                    // MPACI_MSG_GAZE_LEAVE;
                     break;
                 }
-                case 9:
+                case MPACI_MSG_DWELLTIME:
                 {
-                    // MPACI_MSG_DWELLTIME:
                     break;
                 }
             }
